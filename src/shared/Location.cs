@@ -1,0 +1,6 @@
+namespace Pathfinder_NS
+{
+    public class Location
+    {
+    }
+}
