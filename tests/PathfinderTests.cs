@@ -61,6 +61,19 @@ public class PathfinderTests
     }
 
     [Fact]
+    public void WalledInGoalIsNotFound()
+    {
+        CollisionRectList list = Field(null,
+            new long[] { 400, 400, 600, 420 }, new long[] { 400, 580, 600, 600 },
+            new long[] { 400, 400, 420, 600 }, new long[] { 580, 400, 600, 600 });
+
+        Pathfinder p = Solved(list, 20, 20, 500, 500, new Location(), 5);
+
+        Assert.True(p.bAnalysisComplete);
+        Assert.False(p.bFoundSolution);
+    }
+
+    [Fact]
     public void StepWalksTheAgentToTheGoalAroundObstacles()
     {
         long[][] rects = {

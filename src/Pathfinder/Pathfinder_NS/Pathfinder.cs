@@ -166,14 +166,14 @@ namespace Pathfinder_NS
         {
             if (ActiveCurrent != null)
             {
-                if (ActiveCurrent == ActiveGoal)
-                {
-                    bFoundSolution = true;
-                    bAnalysisComplete = true;
-                }
-                else if (ActiveCurrent.lDistance == 999999)
+                if (ActiveCurrent.lDistance == 999999)
                 {
                     bFoundSolution = false;
+                    bAnalysisComplete = true;
+                }
+                else if (ActiveCurrent == ActiveGoal)
+                {
+                    bFoundSolution = true;
                     bAnalysisComplete = true;
                 }
                 else
@@ -282,14 +282,14 @@ namespace Pathfinder_NS
                         ActiveCurrent = ActiveCurrent.ActiveNext;
                     }
                 }
-                if (ActiveCurrent == ActiveGoal)
-                {
-                    bFoundSolution = true;
-                    bAnalysisComplete = true;
-                }
-                else if (ActiveCurrent.lDistance == 999999)
+                if (ActiveCurrent.lDistance == 999999)
                 {
                     bFoundSolution = false;
+                    bAnalysisComplete = true;
+                }
+                else if (ActiveCurrent == ActiveGoal)
+                {
+                    bFoundSolution = true;
                     bAnalysisComplete = true;
                 }
             }
