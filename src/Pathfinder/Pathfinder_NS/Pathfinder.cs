@@ -49,7 +49,7 @@ namespace Pathfinder_NS
             ActiveStart.iBestDistanceToGoal = ActiveStart.iCombinedDistance = CalcDistance(lStartX, lStartY, lGoalX, lGoalY);
             ActiveStart.ActiveNext = null;
 
-            PathNode curnode = ActiveStart, Direction;
+            PathNode curnode = ActiveStart, newnode;
             CollisionRect rect, rect2;
 
             long lX, lY, lY2;
@@ -73,11 +73,11 @@ namespace Pathfinder_NS
 
                         if (rect2 == null)
                         {
-                            Direction = new PathNode();
-                            Direction.iX = lX; Direction.iY = lY;
-                            Direction.iBestDistanceToGoal = CalcDistance(lX, lY, lGoalX, lGoalY);
-                            curnode.ActiveNext = Direction;
-                            curnode = Direction;
+                            newnode = new PathNode();
+                            newnode.iX = lX; newnode.iY = lY;
+                            newnode.iBestDistanceToGoal = CalcDistance(lX, lY, lGoalX, lGoalY);
+                            curnode.ActiveNext = newnode;
+                            curnode = newnode;
                         }
                     }
                 }
@@ -97,11 +97,11 @@ namespace Pathfinder_NS
 
                         if (rect2 == null)
                         {
-                            Direction = new PathNode();
-                            Direction.iX = lX; Direction.iY = lY2;
-                            Direction.iBestDistanceToGoal = CalcDistance(lX, lY2, lGoalX, lGoalY);
-                            curnode.ActiveNext = Direction;
-                            curnode = Direction;
+                            newnode = new PathNode();
+                            newnode.iX = lX; newnode.iY = lY2;
+                            newnode.iBestDistanceToGoal = CalcDistance(lX, lY2, lGoalX, lGoalY);
+                            curnode.ActiveNext = newnode;
+                            curnode = newnode;
                         }
                     }
                 }
@@ -121,11 +121,11 @@ namespace Pathfinder_NS
 
                         if (rect2 == null)
                         {
-                            Direction = new PathNode();
-                            Direction.iX = lX; Direction.iY = lY;
-                            Direction.iBestDistanceToGoal = CalcDistance(lX, lY, lGoalX, lGoalY);
-                            curnode.ActiveNext = Direction;
-                            curnode = Direction;
+                            newnode = new PathNode();
+                            newnode.iX = lX; newnode.iY = lY;
+                            newnode.iBestDistanceToGoal = CalcDistance(lX, lY, lGoalX, lGoalY);
+                            curnode.ActiveNext = newnode;
+                            curnode = newnode;
                         }
                     }
                 }
@@ -143,11 +143,11 @@ namespace Pathfinder_NS
 
                         if (rect2 == null)
                         {
-                            Direction = new PathNode();
-                            Direction.iX = lX; Direction.iY = lY2;
-                            Direction.iBestDistanceToGoal = CalcDistance(lX, lY2, lGoalX, lGoalY);
-                            curnode.ActiveNext = Direction;
-                            curnode = Direction;
+                            newnode = new PathNode();
+                            newnode.iX = lX; newnode.iY = lY2;
+                            newnode.iBestDistanceToGoal = CalcDistance(lX, lY2, lGoalX, lGoalY);
+                            curnode.ActiveNext = newnode;
+                            curnode = newnode;
                         }
                     }
                 }
