@@ -448,48 +448,48 @@ namespace Pathfinder_NS
 
         public bool LinesIntersect(long x1, long y1, long x2, long y2, long x3, long y3, long x4, long y4)
         {
-            long a = x2 - x1, b = x3 - x4;
-            long c, d, e, f, g, h, i, j = 0, k = 0;
+            long ax = x2 - x1, bx = x3 - x4;
+            long cx, ay, by, cy, lNumerator1, lNumerator2, lDenominator, lMinX = 0, lMaxX = 0;
 
-            if (a < 0) { j = x2; k = x1; } else { k = x2; j = x1; }
-            if (b > 0)
+            if (ax < 0) { lMinX = x2; lMaxX = x1; } else { lMaxX = x2; lMinX = x1; }
+            if (bx > 0)
             {
-                if (k < x4 || x3 < j)
+                if (lMaxX < x4 || x3 < lMinX)
                     return false;
             }
-            else if (k < x3 || x4 < j)
+            else if (lMaxX < x3 || x4 < lMinX)
                 return false;
 
-            d = y2 - y1; e = y3 - y4;
-            long l = 0, m = 0;
+            ay = y2 - y1; by = y3 - y4;
+            long lMinY = 0, lMaxY = 0;
 
-            if (d < 0) { l = y2; m = y1; } else { m = y2; l = y1; }
-            if (e > 0)
+            if (ay < 0) { lMinY = y2; lMaxY = y1; } else { lMaxY = y2; lMinY = y1; }
+            if (by > 0)
             {
-                if (m < y4 || y3 < l)
+                if (lMaxY < y4 || y3 < lMinY)
                     return false;
             }
-            else if (m < y3 || y4 < l)
+            else if (lMaxY < y3 || y4 < lMinY)
                 return false;
 
-            c = x1 - x3; f = y1 - y3;
-            g = e * c - b * f;
-            i = d * b - a * e; h = a * f - d * c;
-            if (i > 0)
+            cx = x1 - x3; cy = y1 - y3;
+            lNumerator1 = by * cx - bx * cy;
+            lDenominator = ay * bx - ax * by; lNumerator2 = ax * cy - ay * cx;
+            if (lDenominator > 0)
             {
-                if (g < 0 || g > i)
+                if (lNumerator1 < 0 || lNumerator1 > lDenominator)
                     return false;
 
-                if (h < 0 || h > i)
+                if (lNumerator2 < 0 || lNumerator2 > lDenominator)
                     return false;
 
                 return true;
             }
 
-            if (g > 0 || g < i)
+            if (lNumerator1 > 0 || lNumerator1 < lDenominator)
                 return false;
 
-            if (h > 0 || h < i)
+            if (lNumerator2 > 0 || lNumerator2 < lDenominator)
                 return false;
 
             return true;
